@@ -178,6 +178,7 @@ namespace Valnorex.MSBuildShellExtension.DomainModel.API
         public IEditor AddEditor(string title, string filename, string arguments, bool defaultEditor)
         {
             IEditor editor = new Editor(title, filename, arguments, defaultEditor);
+            editor.Modified = true;
             editors.Add(editor);
             return editor;
         }
@@ -185,6 +186,7 @@ namespace Valnorex.MSBuildShellExtension.DomainModel.API
         public ITarget AddTarget(string title, string target, Verbosity verbosity, Configuration configuration, bool showErrorList)
         {
             ITarget newTarget= new Target(title, target, verbosity, configuration, showErrorList);
+            newTarget.Modified = true;
             targets.Add(newTarget);
             return newTarget;
         }
@@ -192,6 +194,7 @@ namespace Valnorex.MSBuildShellExtension.DomainModel.API
         public IExtension AddExtension(string fileExtension, string dotNetVersion, IList<ITarget> includededTargets)
         {
             IExtension newExtension = new Extension(fileExtension, dotNetVersion, includededTargets);
+            newExtension.Modified = true;
             extensions.Add(newExtension);
             return newExtension;
         }
