@@ -137,7 +137,7 @@ namespace Valnorex.MSBuildShellExtension.DomainModel.Impl
                                     String locationOfMSBuildCommandExtensionDll = Assembly.GetExecutingAssembly().Location;
                                     // The logger assembly is expected in the same folder as the
                                     // executing assembly.
-                                    String loggerLocation = locationOfMSBuildCommandExtensionDll.Substring(0, locationOfMSBuildCommandExtensionDll.LastIndexOf(@"\"));
+                                    String loggerLocation = locationOfMSBuildCommandExtensionDll.Substring(0, locationOfMSBuildCommandExtensionDll.LastIndexOf(System.IO.Path.DirectorySeparatorChar));
                                     cmdLine.Append(" /l:MSBuildErrorListLogger,\"" + loggerLocation + @"\MSBuildShellExtension.dll""");
                                 }
                                 // Closes the outer quote; the window exits after the build
