@@ -166,7 +166,7 @@ namespace Valnorex.MSBuildShellExtension.DomainModel.Impl
         {
             foreach (string subKey in filetypeKey.GetSubKeyNames())
             {
-                if (subKey.Equals(p))
+                if (subKey.Equals(p, StringComparison.OrdinalIgnoreCase))
                 {
                     filetypeKey.DeleteSubKeyTree(p);
                 }
@@ -202,7 +202,7 @@ namespace Valnorex.MSBuildShellExtension.DomainModel.Impl
         public IList<IExtension> GetExtensions(IList<ITarget> targets)
         {
             // Dictionary.Add throws on duplicate titles; registry subkey names keep them unique.
-            IDictionary<string, ITarget> availableTargets = new Dictionary<string, ITarget>();
+            IDictionary<string, ITarget> availableTargets = new Dictionary<string, ITarget>(StringComparer.OrdinalIgnoreCase);
             foreach (ITarget t in targets)
             {
                 availableTargets.Add(t.Title, t);
