@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using System.IO;
 using Microsoft.Win32;
@@ -8,9 +9,9 @@ namespace Valnorex.MSBuildShellExtension.DomainModel.Tests
 {
     /// <summary>
     /// Runs the facade on the real registry; the tests share it, so they stay in this one class and
-    /// run one after another, each from keys it sets up itself.
+    /// run one after another, each from keys it sets up itself and removes.
     /// </summary>
-    public class DomainModelFacadeTest
+    public class DomainModelFacadeTest : IDisposable
     {
         private const string Root = @"Software\Valnorex\MSBuildShellExtension";
         private const string Shell = @"HKEY_CLASSES_ROOT\SystemFileAssociations\.testproj\shell\";
@@ -19,8 +20,7 @@ namespace Valnorex.MSBuildShellExtension.DomainModel.Tests
 
         public DomainModelFacadeTest()
         {
-            Registry.CurrentUser.DeleteSubKeyTree(Root, false);
-            Registry.ClassesRoot.DeleteSubKeyTree(@"SystemFileAssociations\.testproj", false);
+            Dispose();
             foreach (string name in new string[] { "Editors", "Targets", "Extensions" })
             {
                 Registry.CurrentUser.CreateSubKey(Root + @"\" + name).Close();
@@ -28,7 +28,13 @@ namespace Valnorex.MSBuildShellExtension.DomainModel.Tests
             facade.Clear();
         }
 
-        private static void Write(string subKey, string name, object value)
+        public void Dispose()
+        {
+            Registry.CurrentUser.DeleteSubKeyTree(Root, false);
+            Registry.ClassesRoot.DeleteSubKeyTree(@"SystemFileAssociations\.testproj", false);
+        }
+
+        private static void Write(string subKey, string name, string value)
         {
             Registry.SetValue(@"HKEY_CURRENT_USER\" + Root + @"\" + subKey, name, value);
         }
