@@ -128,6 +128,11 @@ namespace Valnorex.MSBuildShellExtension.DomainModel.Tests
             facade.Clear();
             Assert.False(facade.Dirty);
             Assert.Equal("vi", facade.FindEditorByTitle("vim").Filename);
+
+            facade.FindEditorByTitle("vim").Deleted = true;
+            Assert.True(facade.Dirty);
+            facade.Save();
+            Assert.False(facade.Dirty);
         }
 
         [Fact]

@@ -200,44 +200,42 @@ namespace Valnorex.MSBuildShellExtension.DomainModel.API
         }
 
         /// <summary>
-        /// Runs over the filtered lists only, so deleted items keep their modified flag after
-        /// saving.
+        /// Runs over the cached lists, deleted items included, so nothing saved stays modified.
         /// </summary>
         private void UnModifyAll()
         {
-            foreach (IEditor editor in Editors) 
+            foreach (IEditor editor in editors ?? Editors) 
             {
                 editor.Modified = false;
             }
-            foreach (ITarget target in Targets) 
+            foreach (ITarget target in targets ?? Targets) 
             {
                 target.Modified = false;
             }
-            foreach (IExtension extension in Extensions) 
+            foreach (IExtension extension in extensions ?? Extensions) 
             {
                 extension.Modified = false;
             }
         }
 
         /// <summary>
-        /// True if any visible editor, target or extension has unsaved changes; deleted ones count
-        /// through extensions only.
+        /// True if any editor, target or extension has unsaved changes, deleted ones included.
         /// </summary>
         public bool Dirty
         {
             get
             {
-                foreach (IEditor editor in Editors)
+                foreach (IEditor editor in editors ?? Editors)
                 {
                     if (editor.Modified)
                         return true;
                 }
-                foreach (ITarget target in Targets)
+                foreach (ITarget target in targets ?? Targets)
                 {
                     if (target.Modified)
                         return true;
                 }
-                foreach (IExtension extension in Extensions)
+                foreach (IExtension extension in extensions ?? Extensions)
                 {
                     if (extension.Modified)
                         return true;

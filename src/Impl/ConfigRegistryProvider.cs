@@ -17,8 +17,8 @@ namespace Valnorex.MSBuildShellExtension.DomainModel.Impl
         {
             IList<IEditor> list = new List<IEditor>();
 
+            using (RegistryKey key = Registry.CurrentUser.OpenSubKey(@"Software\Valnorex\MSBuildShellExtension\Editors"))
             {
-                RegistryKey key = Registry.CurrentUser.OpenSubKey(@"Software\Valnorex\MSBuildShellExtension\Editors");
                 foreach (String editorSubKey in key.GetSubKeyNames())
                 {
                     // RegistryKey.ToString gives the full path, which the static Registry.GetValue
@@ -45,8 +45,8 @@ namespace Valnorex.MSBuildShellExtension.DomainModel.Impl
         {
             if (editor.Modified)
             {
+                using (RegistryKey key = Registry.CurrentUser.OpenSubKey(@"Software\Valnorex\MSBuildShellExtension\Editors", true))
                 {
-                    RegistryKey key = Registry.CurrentUser.OpenSubKey(@"Software\Valnorex\MSBuildShellExtension\Editors", true);
 
                     // The key is deleted and rebuilt, so values removed from the object do not
                     // linger.
@@ -59,6 +59,7 @@ namespace Valnorex.MSBuildShellExtension.DomainModel.Impl
                         Registry.SetValue(newKey.ToString(), "DefaultEditor", editor.DefaultEditor);
                         Registry.SetValue(newKey.ToString(), "Filename", editor.Filename);
                         Registry.SetValue(newKey.ToString(), "Arguments", editor.Arguments);
+                        newKey.Close();
                     }
                 }
             }
@@ -68,8 +69,8 @@ namespace Valnorex.MSBuildShellExtension.DomainModel.Impl
         {
             if (target.Modified)
             {
+                using (RegistryKey key = Registry.CurrentUser.OpenSubKey(@"Software\Valnorex\MSBuildShellExtension\Targets", true))
                 {
-                    RegistryKey key = Registry.CurrentUser.OpenSubKey(@"Software\Valnorex\MSBuildShellExtension\Targets", true);
                     DeleteSubKeyIfExists(key, target.Title);
 
                     if (!target.Deleted)
@@ -80,6 +81,7 @@ namespace Valnorex.MSBuildShellExtension.DomainModel.Impl
                         Registry.SetValue(newKey.ToString(), "Verbosity", MSBuildConvertions.VerbosityEnumToString(target.Verbosity));
                         Registry.SetValue(newKey.ToString(), "Configuration", MSBuildConvertions.ConfigurationEnumToString(target.Configuration));
                         Registry.SetValue(newKey.ToString(), "ShowLogger", target.ShowErrorList);
+                        newKey.Close();
                     }
                 }
             }
@@ -89,8 +91,8 @@ namespace Valnorex.MSBuildShellExtension.DomainModel.Impl
         {
             if (extension.Modified)
             {
+                using (RegistryKey key = Registry.CurrentUser.OpenSubKey(@"Software\Valnorex\MSBuildShellExtension\Extensions", true))
                 {
-                    RegistryKey key = Registry.CurrentUser.OpenSubKey(@"Software\Valnorex\MSBuildShellExtension\Extensions", true);
                     DeleteSubKeyIfExists(key, extension.FileExtension);
 
                     if (!extension.Deleted)
@@ -109,6 +111,7 @@ namespace Valnorex.MSBuildShellExtension.DomainModel.Impl
                             extension.DotNetVersion = "v2.0.50727";
                         }
                         Registry.SetValue(newKey.ToString(), "DotNetVersion", extension.DotNetVersion);
+                        newKey.Close();
                         // Update registry key in windows so it knows of this extension
                         RegistryKey shellKey = Registry.ClassesRoot.OpenSubKey(@"SystemFileAssociations\." + extension.FileExtension + @"\shell", true);
                         if (shellKey == null)
@@ -145,12 +148,14 @@ namespace Valnorex.MSBuildShellExtension.DomainModel.Impl
                                 cmdLine.Append("\" & exit");
 
                                 Registry.SetValue(targetRegKey.ToString(), "", cmdLine.ToString());
+                                targetRegKey.Close();
                             }
                         }
                         foreach (ITarget target in extension.ToDeleteTargets)
                         {
                             DeleteSubKeyIfExists(shellKey, target.Title);
                         }
+                        shellKey.Close();
                         // Emptied after removal so the extension no longer reports modified.
                         extension.ToDeleteTargets.Clear();
                     }
@@ -177,8 +182,8 @@ namespace Valnorex.MSBuildShellExtension.DomainModel.Impl
         {
             IList<ITarget> list = new List<ITarget>();
 
+            using (RegistryKey key = Registry.CurrentUser.OpenSubKey(@"Software\Valnorex\MSBuildShellExtension\Targets"))
             {
-                RegistryKey key = Registry.CurrentUser.OpenSubKey(@"Software\Valnorex\MSBuildShellExtension\Targets");
                 foreach (String targetSubKey in key.GetSubKeyNames())
                 {
                     string keyName = key + @"\" + targetSubKey;
@@ -209,8 +214,8 @@ namespace Valnorex.MSBuildShellExtension.DomainModel.Impl
             }
 
             IList<IExtension> list = new List<IExtension>();
+            using (RegistryKey key = Registry.CurrentUser.OpenSubKey(@"Software\Valnorex\MSBuildShellExtension\Extensions"))
             {
-                RegistryKey key = Registry.CurrentUser.OpenSubKey(@"Software\Valnorex\MSBuildShellExtension\Extensions");
                 foreach (String extensionSubKey in key.GetSubKeyNames())
                 {
                     string keyName = key + @"\" + extensionSubKey;
