@@ -164,16 +164,16 @@ namespace Valnorex.MSBuildShellExtension.DomainModel.Impl
         }
 
         /// <summary>
-        /// Deletes the subkey named p, with all children, only if present, avoiding the exception
-        /// for a missing key.
+        /// Deletes the subkey named subKeyName, with all children, only if present, avoiding the
+        /// exception for a missing key.
         /// </summary>
-        private static void DeleteSubKeyIfExists(RegistryKey filetypeKey, string p)
+        private static void DeleteSubKeyIfExists(RegistryKey parentKey, string subKeyName)
         {
-            foreach (string subKey in filetypeKey.GetSubKeyNames())
+            foreach (string subKey in parentKey.GetSubKeyNames())
             {
-                if (subKey.Equals(p, StringComparison.OrdinalIgnoreCase))
+                if (subKey.Equals(subKeyName, StringComparison.OrdinalIgnoreCase))
                 {
-                    filetypeKey.DeleteSubKeyTree(p);
+                    parentKey.DeleteSubKeyTree(subKeyName);
                 }
             }
         }
