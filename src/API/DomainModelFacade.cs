@@ -191,9 +191,9 @@ namespace Valnorex.MSBuildShellExtension.DomainModel.API
             return newTarget;
         }
 
-        public IExtension AddExtension(string fileExtension, string dotNetVersion, IList<ITarget> includededTargets)
+        public IExtension AddExtension(string fileExtension, string dotNetVersion, IList<ITarget> includedTargets)
         {
-            IExtension newExtension = new Extension(fileExtension, dotNetVersion, includededTargets);
+            IExtension newExtension = new Extension(fileExtension, dotNetVersion, includedTargets);
             newExtension.Modified = true;
             extensions.Add(newExtension);
             return newExtension;
