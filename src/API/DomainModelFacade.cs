@@ -113,10 +113,10 @@ namespace Valnorex.MSBuildShellExtension.DomainModel.API
                     extensions = ConfigRegistryProvider.GetExtensions(Targets);
 
                 IList<IExtension> list = new List<IExtension>();
-                foreach (IExtension t in extensions)
+                foreach (IExtension e in extensions)
                 {
-                    if (!t.Deleted)
-                        list.Add(t);
+                    if (!e.Deleted)
+                        list.Add(e);
                 }
                 return list;
             }
